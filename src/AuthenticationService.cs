@@ -270,7 +270,7 @@ namespace CloudAuthentication
 
                 string verifyStr = string.Empty;
                 //得到授权文件
-                var licenseJson = CloudApiHelper.Verify(License.Instance.CardNo, encryptCdKey, License.Instance.ActivationCode, challengeCodeValue, out verifyStr);
+                dynamic licenseJson = CloudApiHelper.Verify(License.Instance.CardNo, encryptCdKey, License.Instance.ActivationCode, challengeCodeValue, out verifyStr);
                 //对授权文件进行解密
                 License.Instance.Save(Convert.ToBase64String(DES3.Decrypt(Convert.FromBase64String(licenseJson.license.value), challengeCodeSrc)), License.Instance.CDKey);
                 #endregion
@@ -329,7 +329,7 @@ namespace CloudAuthentication
 
                 //解除绑定返回结果
                 string cloudret = string.Empty;
-                var jsondata = CloudApiHelper.Unbind(userName, password, cardNo.ToUpper(), out cloudret);
+                dynamic jsondata = CloudApiHelper.Unbind(userName, password, cardNo.ToUpper(), out cloudret);
 
                 if (jsondata.result == true)
                 {

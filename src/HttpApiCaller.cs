@@ -34,7 +34,7 @@ namespace CloudAuthentication
         /// <param name="dataObj">请求参数</param>
         /// <param name="success"></param>
         /// <param name="error"></param>
-        public void Request(string urlSuffix, Dictionary<string, string> dataObj, Action<string> success, Action<string> error)
+        public void Request(string urlSuffix, Dictionary<string, string> dataObj, Action<string> success, Action<string> error = null)
         {
             System.Net.ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
             switch (Method)

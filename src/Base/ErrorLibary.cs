@@ -44,5 +44,26 @@ namespace CloudAuthentication.Base
                     }
             }
         }
+
+        /// <summary>
+        /// 由严重级别获取错误图标
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static ErrorIcon GetErrorIconEnumValue(byte value)
+        {
+            // Inverse of GetErrorIconValue: any value not listed maps to Error.
+            switch (value)
+            {
+                case 0:
+                    return ErrorIcon.Information;
+                case 1:
+                    return ErrorIcon.Warning;
+                case 3:
+                    return ErrorIcon.FatalError;
+                default:
+                    return ErrorIcon.Error;
+            }
+        }
     }
 }

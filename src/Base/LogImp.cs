@@ -165,7 +165,7 @@ namespace CloudAuthentication.Base
             bool flag = message != null;
             if (flag)
             {
-                string stat1 = getTraceString(message);
+                string stat1 = getStatString(message);
                 LogManager.addStatToCache(stat1);
             }
         }
