@@ -81,7 +81,7 @@ namespace CloudAuthentication
             }
             else
             {
-                var ex = new BusinessException("SysManage_Authentication_Cloud_90000", "调用云接口异常", "", "");
+                BusinessException ex = new BusinessException("SysManage_Authentication_Cloud_90000", "调用云接口异常", "", "");
                 ex.Variables = new List<string> { _httpCaller.ApiUrl + api, exStr };
                 LoggerAdapter.Error(ex.Variables, ex);
                 throw ex;
