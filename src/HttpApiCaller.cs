@@ -137,6 +137,7 @@ namespace CloudAuthentication
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(ApiUrl + urlSuffix + "?" + content);
             request.Method = "GET";
             var cookiesC = _cookieContainer == null ? new System.Net.CookieContainer() : _cookieContainer;
+            request.CookieContainer = cookiesC;
             var result = string.Empty;
             try
             {

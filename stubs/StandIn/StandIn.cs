@@ -2,6 +2,7 @@
 // - a plain sign-in service under CIAUrl (auth code, login, token);
 // - a licence server under CloudUrl, plus the sign-in service's licence lookups, that always
 //   refuses: it grants nothing, and no setting, argument or request changes that.
+// A client that sends no cookie gets a session cookie, as a server that keeps sessions does.
 // It is neither real server. Start: mono StandIn.exe [port] (default: the port of CloudUrl).
 using CloudAuthentication;
 using System;
@@ -23,6 +24,11 @@ namespace StandIn
         public static string LastRoute;
 
         public static NameValueCollection LastFields;
+
+        /// <summary>
+        /// The Cookie header of the last request, or null when it carried none.
+        /// </summary>
+        public static string LastCookie;
 
         private static readonly ConcurrentDictionary<string, bool> issuedCodes = new ConcurrentDictionary<string, bool>();
 
@@ -54,6 +60,11 @@ namespace StandIn
             string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
             LastFields = HttpUtility.ParseQueryString(request.HttpMethod == "POST" ? body : request.Url.Query);
             LastRoute = request.Url.AbsolutePath;
+            LastCookie = request.Headers["Cookie"];
+            if (LastCookie == null)
+            {
+                context.Response.AppendCookie(new Cookie("session", Guid.NewGuid().ToString("N"), "/"));
+            }
             byte[] reply = Encoding.UTF8.GetBytes(Answer(LastRoute, LastFields));
             context.Response.ContentType = "application/json; charset=utf-8";
             context.Response.OutputStream.Write(reply, 0, reply.Length);

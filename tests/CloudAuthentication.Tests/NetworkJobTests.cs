@@ -136,13 +136,15 @@ namespace CloudAuthentication.Tests
         }
 
         [Fact]
-        public void QuerySiteInfo_GetsFromTheCloud_AndThrowsTheRefusal()
+        public void QuerySiteInfo_GetsFromTheCloud_WithTheSessionCookie_AndThrowsTheRefusal()
         {
+            service.QueryProductInfo("CARD-1", "CDKEY-1");
             string outjson;
             BusinessException ex = Assert.Throws<BusinessException>(() => CloudApiHelper.QuerySiteInfo("challenge", out outjson));
             Assert.Equal("1009", ex.ErrorCode);
             Assert.EndsWith("/internal_api/v1/product/querySiteInfo", StandInServer.LastRoute);
             Assert.Equal("challenge", StandInServer.LastFields["clientChallengeCode"]);
+            Assert.StartsWith("session=", StandInServer.LastCookie);
         }
     }
 }
