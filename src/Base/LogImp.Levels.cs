@@ -12,12 +12,12 @@ namespace CloudAuthentication.Base
         {
             if (message != null)
             {
-                string str1 = this.getLogString("信息", message);
+                string line = this.getLogString("信息", message);
                 if (LogManager.useConsoleOut)
                 {
-                    Console.WriteLine(str1);
+                    Console.WriteLine(line);
                 }
-                addLogToCache(str1);
+                addLogToCache(line);
             }
         }
 
@@ -40,13 +40,13 @@ namespace CloudAuthentication.Base
             if (message != null)
             {
                 // As in Fatal, only the stack trace of the exception is appended.
-                object msg = exception == null ? string.Empty : exception.StackTrace;
-                string str1 = this.getLogString("错误", message + " " + msg);
+                string stackTrace = exception == null ? string.Empty : exception.StackTrace;
+                string line = this.getLogString("错误", message + " " + stackTrace);
                 if (LogManager.useConsoleOut)
                 {
-                    Printf.ErrorLine(str1);
+                    Printf.ErrorLine(line);
                 }
-                addLogToCache(str1);
+                addLogToCache(line);
             }
         }
     }

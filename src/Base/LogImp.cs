@@ -29,7 +29,6 @@ namespace CloudAuthentication.Base
         {
             // name ends up as the argument. filename stays empty here, so addLogToCache sends
             // entries to LogManager's default cache.
-            this.name = "";
             this.filename = "";
             this.name = name;
         }
@@ -46,12 +45,12 @@ namespace CloudAuthentication.Base
             int tid;
             int pid;
             string pname;
-            string s2;
+            string line;
             
             // A null message gives a null line, and no timestamp or thread details are gathered.
             if (message == null)
             {
-                s2 = null;
+                line = null;
             }
             else
             {
@@ -62,9 +61,9 @@ namespace CloudAuthentication.Base
                 pname = AppDomain.CurrentDomain.FriendlyName;
                 // Fields are separated by backticks, for example: 2024-01-01
                 // 12:00:00.000`[调试]`[Auth]`PID:1`PName:app`TID:5`text.
-                s2 = timestamp + "`[" + style + "]`[" + name + "]`PID:" + pid + "`PName:" + pname + "`TID:" + tid + "`" + message;
+                line = timestamp + "`[" + style + "]`[" + name + "]`PID:" + pid + "`PName:" + pname + "`TID:" + tid + "`" + message;
             }
-            return s2;
+            return line;
         }
 
          /// <summary>
@@ -79,11 +78,11 @@ namespace CloudAuthentication.Base
             int tid;
             int pid;
             string pname;
-            string s2;
+            string line;
 
             if (message == null)
             {
-                s2 = null;
+                line = null;
             }
             else
             {
@@ -92,9 +91,9 @@ namespace CloudAuthentication.Base
                 pid = AppDomain.CurrentDomain.Id;
                 pname = AppDomain.CurrentDomain.FriendlyName;
                 // Same layout as getLogString, but without the logger name field.
-                s2 = timestamp + "`[" + style + "]`" + "PID:" + pid + "`PName:" + pname + "`TID:" + tid + "`" + message;
+                line = timestamp + "`[" + style + "]`" + "PID:" + pid + "`PName:" + pname + "`TID:" + tid + "`" + message;
             }
-            return s2;
+            return line;
         }
         /// <summary>
         /// 成功
@@ -105,15 +104,12 @@ namespace CloudAuthentication.Base
             // Null messages are dropped entirely. Nothing reaches the console or the cache.
             if (message != null)
             {
-                string text = "成功";
-
-                string str1 = getLogString(text, message);
-                bool useconsole = LogManager.useConsoleOut;
-                if (useconsole)
+                string line = getLogString("成功", message);
+                if (LogManager.useConsoleOut)
                 {
-                    Printf.SuccessLine(str1);
+                    Printf.SuccessLine(line);
                 }
-                addLogToCache(str1);
+                addLogToCache(line);
             }
         }
         /// <summary>
@@ -140,20 +136,16 @@ namespace CloudAuthentication.Base
         /// <returns></returns>
         private string getStatString(string message)
         {
-            string s2;
             if (message == null)
             {
-                s2 = null;
-                return s2;
+                return null;
             }
             else
             {
                 string timestamp = DateTime.Now.ToString(format);
                 // Status lines hold only the timestamp, the logger name and the message. There are
                 // no process or thread fields.
-                string[] s3 = new string[] { timestamp, "`[", this.name, "]`", message };
-                s2 = string.Concat(s3);
-                return s2;
+                return string.Concat(timestamp, "`[", this.name, "]`", message);
             }
         }
         /// <summary>
@@ -162,11 +154,9 @@ namespace CloudAuthentication.Base
         /// <param name="message"></param>
         public void Trace(string message)
         {
-            bool flag = message != null;
-            if (flag)
+            if (message != null)
             {
-                string stat1 = getStatString(message);
-                LogManager.addStatToCache(stat1);
+                LogManager.addStatToCache(getStatString(message));
             }
         }
 
@@ -178,13 +168,12 @@ namespace CloudAuthentication.Base
         {
             if (message != null)
             {
-                string str1 = this.getLogString("调试", message);
-                bool useconsole = LogManager.useConsoleOut;
-                if (useconsole)
+                string line = this.getLogString("调试", message);
+                if (LogManager.useConsoleOut)
                 {
-                    Console.WriteLine(str1);
+                    Console.WriteLine(line);
                 }
-                addLogToCache(str1);
+                addLogToCache(line);
             }
         }
         /// <summary>
@@ -196,28 +185,24 @@ namespace CloudAuthentication.Base
         {
             if (message != null)
             {
-                string text = "调试";
-                object s3 = message;
-                string s4 = " ";
-                object s5;
+                string stackTrace;
                 // Only the stack trace is appended, not the exception message. With no exception
                 // the line ends in a trailing space.
                 if (exception == null)
                 {
-                    s5 = string.Empty;
+                    stackTrace = string.Empty;
                 }
                 else
                 {
-                    s5 = exception.StackTrace;
+                    stackTrace = exception.StackTrace;
                 }
 
-                string str1 = this.getLogString(text, s3 + s4 + s5);
-                bool useconsole = LogManager.useConsoleOut;
-                if (useconsole)
+                string line = this.getLogString("调试", message + " " + stackTrace);
+                if (LogManager.useConsoleOut)
                 {
-                    Console.WriteLine(str1);
+                    Console.WriteLine(line);
                 }
-                addLogToCache(str1);
+                addLogToCache(line);
             }
         }
 
@@ -230,29 +215,23 @@ namespace CloudAuthentication.Base
         {
             if (message != null)
             {
-                string text = "灾难";
-                object s3 = message;
-
-                object msg;
+                string stackTrace;
                 if (exception == null)
                 {
-                    msg = string.Empty;
+                    stackTrace = string.Empty;
                 }
                 else
                 {
                     // A null exception yields an empty suffix. A non-null exception adds only its
                     // StackTrace, which is null for an exception that was never thrown.
-                    msg = exception.StackTrace;
+                    stackTrace = exception.StackTrace;
                 }
-                string s41 = " ";
-                string s4 = s41;
-                string str1 = this.getLogString(text, s3 + s4 + msg);
-                bool useconsole = LogManager.useConsoleOut;
-                if (useconsole)
+                string line = this.getLogString("灾难", message + " " + stackTrace);
+                if (LogManager.useConsoleOut)
                 {
-                    Printf.ErrorLine(str1);
+                    Printf.ErrorLine(line);
                 }
-                addLogToCache(str1);
+                addLogToCache(line);
             }
         }
 
