@@ -36,7 +36,7 @@ namespace CloudAuthentication
         /// <param name="error"></param>
         public void Request(string urlSuffix, Dictionary<string, string> dataObj, Action<string> success, Action<string> error = null)
         {
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
             switch (Method)
             { 
                 case "POST":
@@ -69,8 +69,8 @@ namespace CloudAuthentication
             HttpWebRequest request = WebRequest.Create(ApiUrl + urlSuffix) as HttpWebRequest;
 
             //Cookie初始化
-            CookieContainer cookiesC = _cookieContainer ?? new CookieContainer();
-            request.CookieContainer = cookiesC;
+            CookieContainer cookies = _cookieContainer ?? new CookieContainer();
+            request.CookieContainer = cookies;
 
             //配置请求基本信息
             request.Method = "POST";
@@ -78,7 +78,7 @@ namespace CloudAuthentication
             request.Timeout = 30000;
             request.KeepAlive = true;
             //写入请求流
-            byte[] data = Encoding.UTF8.GetBytes(content.ToString());
+            byte[] data = Encoding.UTF8.GetBytes(content);
             request.ContentLength = data.Length;
 
             //执行请求开始时刻
@@ -101,7 +101,7 @@ namespace CloudAuthentication
                         using (StreamReader reader = new StreamReader(stream, Encoding.UTF8))
                         {
                             //Cookie传递给下次请求
-                            _cookieContainer = cookiesC;
+                            _cookieContainer = cookies;
 
                             var result = reader.ReadToEnd();
                             watch.Stop();
@@ -136,8 +136,8 @@ namespace CloudAuthentication
             }
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(ApiUrl + urlSuffix + "?" + content);
             request.Method = "GET";
-            var cookiesC = _cookieContainer == null ? new System.Net.CookieContainer() : _cookieContainer;
-            request.CookieContainer = cookiesC;
+            var cookies = _cookieContainer == null ? new CookieContainer() : _cookieContainer;
+            request.CookieContainer = cookies;
             var result = string.Empty;
             try
             {
@@ -148,7 +148,7 @@ namespace CloudAuthentication
                     {
                         using (var sr = new StreamReader(stream, Encoding.UTF8))
                         {
-                            _cookieContainer = cookiesC;
+                            _cookieContainer = cookies;
                             result = sr.ReadToEnd();
                             LoggerAdapter.Info(string.Format("Http请求开始,url:{0},params:{1},result:{2}", ApiUrl + urlSuffix, content, result));
                             success(result);
