@@ -69,13 +69,11 @@ namespace CloudAuthentication
                     // exchanged directly. IsLogined is set to match those two cases.
                     if (!string.IsNullOrEmpty(jsonobj.auth_code))
                     {
-                        var obj = false;
-                        ret = new { IsLogined = obj, AuthCode = jsonobj.auth_code };
+                        ret = new { IsLogined = false, AuthCode = jsonobj.auth_code };
                     }
                     else if (!string.IsNullOrEmpty(jsonobj.code))
                     {
-                        var obj = true;
-                        ret = new { IsLogined = obj, Code = jsonobj.code };
+                        ret = new { IsLogined = true, Code = jsonobj.code };
                     }
                     else
                     {
@@ -114,7 +112,7 @@ namespace CloudAuthentication
                 throw bizex;
             }
 
-            return (object)ret;
+            return ret;
         }
 
         /* 获取accessToken */
@@ -191,8 +189,7 @@ namespace CloudAuthentication
             }
             catch (BusinessException biz)
             {
-                var message = biz.Message;
-                LoggerAdapter.Error(message, biz);
+                LoggerAdapter.Error(biz.Message, biz);
                 throw biz;
             }
             catch (Exception ex)
@@ -260,7 +257,7 @@ namespace CloudAuthentication
             }
             // outjson is assigned only on the success path, since every failure path throws.
             outjson = outs;
-            return (object)ret;
+            return ret;
         }
 
      
@@ -412,7 +409,7 @@ namespace CloudAuthentication
 
             outjson = outs;
 
-            return (object)ret;
+            return ret;
         }
     }
 }

@@ -195,10 +195,8 @@ namespace CloudAuthentication
         public static object Verify(string cardNo, string cardCdKey, string activationCode, string clientChallengeCode, out string outjson)
         {
             dynamic ret = null;
-            string postRet = string.Empty;
-            // outs starts as the empty postRet, so outjson is empty only if Request never invokes
-            // the callback.
-            string outs = postRet;
+            // outs starts empty, so outjson is empty only if Request never invokes the callback.
+            string outs = string.Empty;
             try
             {
                 Dictionary<string, string> data = new Dictionary<string, string>();
