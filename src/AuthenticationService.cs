@@ -134,10 +134,10 @@ namespace CloudAuthentication
                 {
                     if (!string.IsNullOrEmpty(jsondata.encryptMessage.value))
                     {
-                        var infojosn = Encoding.UTF8.GetString(DES3.Decrypt(Convert.FromBase64String(jsondata.encryptMessage.value), challengeCodeSrc));
+                        var infoJson = Encoding.UTF8.GetString(DES3.Decrypt(Convert.FromBase64String(jsondata.encryptMessage.value), challengeCodeSrc));
 
-                        LoggerAdapter.Info("GetCloudInfoByCspUser获取内容:"+ infojosn);
-                        returnJson = ReturnInfos.Rerror("0", "", "true", infojosn);
+                        LoggerAdapter.Info("GetCloudInfoByCspUser获取内容:"+ infoJson);
+                        returnJson = ReturnInfos.Rerror("0", "", "true", infoJson);
                     }
                     else
                     {
@@ -317,7 +317,7 @@ namespace CloudAuthentication
                 {
                     if (cardNo.ToUpper() != License.Instance.CardNo.ToUpper())
                     {
-                        outjson = ReturnInfos.Rerror("01018", "本机激活的卡号与要注销的卡号必须一致，才能注销", "false", "").ToString();
+                        outjson = ReturnInfos.Rerror("01018", "本机激活的卡号与要注销的卡号必须一致，才能注销", "false", "");
                         return outjson;
                     }
                 }
@@ -416,9 +416,9 @@ namespace CloudAuthentication
                 {
                     if (!string.IsNullOrEmpty(jsondata.ToString()))
                     {
-                        var infojosn = jsondata.ToString();
-                        LoggerAdapter.Info("CertificationFindByKey获取内容:" + infojosn);
-                        return ReturnInfos.Rerror("0", "", "true", infojosn);
+                        var infoJson = jsondata.ToString();
+                        LoggerAdapter.Info("CertificationFindByKey获取内容:" + infoJson);
+                        return ReturnInfos.Rerror("0", "", "true", infoJson);
                     }
 
                     return "";

@@ -49,8 +49,7 @@ namespace CloudAuthentication
                 des.Padding = PaddingMode.PKCS7;
                 ICryptoTransform DESDecrypt = des.CreateDecryptor();
 
-                byte[] b = data;
-                ret =  DESDecrypt.TransformFinalBlock(b, 0, b.Length);
+                ret =  DESDecrypt.TransformFinalBlock(data, 0, data.Length);
             }
             catch (Exception ex)
             {

@@ -543,8 +543,7 @@ namespace CloudAuthentication.Base
             {
                 IPAddress ip = ipEntry.AddressList[i];
 
-                bool isipv4 = ip.AddressFamily == AddressFamily.InterNetwork;
-                if (isipv4)
+                if (ip.AddressFamily == AddressFamily.InterNetwork)
                 {
                     ipstr = ip.ToString();
                 }
